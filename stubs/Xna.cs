@@ -87,14 +87,12 @@ namespace Microsoft.Xna.Framework.Input
     public static class Keyboard
     {
         public static HashSet<Keys> PressedKeys = new HashSet<Keys>();
-        public static KeyboardState GetState() => new KeyboardState(PressedKeys);
+        public static KeyboardState GetState() => new KeyboardState();
     }
 
     public struct KeyboardState
     {
-        private HashSet<Keys> _PressedKeys;
-        public KeyboardState(HashSet<Keys> pressedKeys) => _PressedKeys = pressedKeys;
-        public bool IsKeyDown(Keys key) => _PressedKeys.Contains(key);
+        public bool IsKeyDown(Keys key) => Keyboard.PressedKeys.Contains(key);
     }
 
     // no gamepad here
@@ -136,9 +134,8 @@ namespace Microsoft.Xna.Framework.Graphics
     public enum SpriteBlendMode { AlphaBlend }
     public enum SpriteSortMode { Deferred }
     public enum SaveStateMode { SaveState }
-    public enum VertexElementUsage { Position, Normal, TextureCoordinate, Tangent, Binormal }
 
-    public struct VertexElement { public VertexElement(VertexElementUsage usage) { } }
+    public struct VertexElement { }
     public class VertexDeclaration { public VertexDeclaration(GraphicsDevice graphicsDevice, VertexElement[] elements) { } }
 
     public class GraphicsDevice

@@ -75,7 +75,7 @@ public abstract class GamePlayState
 
     public GamePlayState(string name, GameStateManager manager) => manager._States[name] = this;
 
-    public virtual void Initialize() => ForwardRenderer.GetInstance().PostEffect += PostEffectPass;
+    public virtual void Initialize() => ForwardRenderer.GetInstance().PostEffect += (s, e) => { if (GameStateManager.getInstance().ActiveGameState == this) PostEffectPass(s, e); };
     public virtual void LoadContent() { }
     public virtual void Update(float dt) { }
     public abstract void DrawScene(GameTime gameTime);

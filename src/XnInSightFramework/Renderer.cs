@@ -77,5 +77,5 @@ public class ParticleSystemManager
 
 public struct VertexPositionNormalTextureTangentBinormal
 {
-    public static readonly VertexElement[] VertexElements = Array.ConvertAll((VertexElementUsage[])Enum.GetValues(typeof(VertexElementUsage)), usage => new VertexElement(usage));
+    public static readonly VertexElement[] VertexElements = new VertexElement[5];
 }
