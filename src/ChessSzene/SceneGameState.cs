@@ -151,8 +151,7 @@ namespace ChessSzene
 
             if (this.Pause) return;
 
-            LevelComponent e = _LevelElements["Jumble"];
-            e.WorldMatrix *= jumbleRot;
+            _LevelElements["Jumble"].WorldMatrix *= jumbleRot;
 
 
         }
@@ -183,7 +182,6 @@ namespace ChessSzene
         protected override void PostEffectPass(object sender, EventArgs e)
         {
             Texture2D colorTexture = ForwardRenderer.GetInstance().ColorMap;
-            Texture2D depthTexture = ForwardRenderer.GetInstance().DepthMap;
 
             if (bloomEnable)
             {

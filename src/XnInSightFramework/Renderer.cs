@@ -8,7 +8,7 @@ namespace XnInSightFramework;
 public class ForwardRenderer
 {
     private static ForwardRenderer _Instance = new ForwardRenderer();
-    public Texture2D ColorMap, DepthMap;
+    public Texture2D ColorMap;
     public event EventHandler PostEffect;
 
     public static ForwardRenderer GetInstance() => _Instance;
@@ -17,10 +17,7 @@ public class ForwardRenderer
     {
         Viewport window = game.FullWindowViewport;
         if (ColorMap == null || ColorMap.Size != window.Size)
-        {
             ColorMap = new Texture2D(window.Width, window.Height);
-            DepthMap = new Texture2D(window.Width, window.Height);
-        }
         game.DrawScene(gameTime);
         PostEffect?.Invoke(this, EventArgs.Empty);
     }
