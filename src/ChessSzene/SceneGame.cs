@@ -102,10 +102,10 @@ namespace ChessSzene
 
 
             // particle
-            particleSystemManager = XnInSightFramework.ParticleSystemManager.GetInstance();
+            particleSystemManager = ParticleSystemManager.GetInstance();
 
             // init all
-            XnInSightFramework.GameStateManager.getInstance().InitAllGamesStates();
+            GameStateManager.getInstance().InitAllGamesStates();
 
             base.Initialize();
         }

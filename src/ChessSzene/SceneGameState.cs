@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using XnInSightFramework;
-using Microsoft;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
@@ -25,14 +24,14 @@ namespace ChessSzene
         public SceneGameState(string name, GameStateManager gsManager)
             : base(name, gsManager)
         {
-            _LevelElements.Add("Jumble", new LevelComponent("Models//Jumble", XnInSightFramework.TestCorrectness.WARN));
-            _LevelElements.Add("Landscape", new LevelComponent("Models//Landscape", XnInSightFramework.TestCorrectness.WARN));
+            _LevelElements.Add("Jumble", new LevelComponent("Models//Jumble", TestCorrectness.WARN));
+            _LevelElements.Add("Landscape", new LevelComponent("Models//Landscape", TestCorrectness.WARN));
 
 
-            ControlManager.getInstance().PlayerControls(PlayerIndex.One).onBack += new ControlUnit.onBackHandler(delegate(object s, InputEventArgs e)
+            ControlManager.getInstance().PlayerControls(PlayerIndex.One).onBack += delegate(object s, InputEventArgs e)
             {
                 XnInSightGame.GetInstance().Exit();
-            });
+            };
 
             ControlManager.getInstance().PlayerControls(PlayerIndex.One).onStart += delegate(object s, InputEventArgs e)
             {
