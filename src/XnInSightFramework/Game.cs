@@ -112,8 +112,8 @@ public class ControlManager
 
 public class ControlUnit
 {
-    public delegate void onBackHandler(object sender, InputEventArgs e);
-    public event onBackHandler onA, onB, onY, onStart, onBack, onRightTrigger;
+    public delegate void InputEventHandler(object sender, InputEventArgs e);
+    public event InputEventHandler onA, onB, onY, onStart, onBack, onRightTrigger;
     private PlayerIndex _PlayerIndex;
     private Keys[] _Keys;
     private bool[] _Down = new bool[21];
@@ -134,7 +134,7 @@ public class ControlUnit
             bool down = _Keys != null ? keyboard.IsKeyDown(_Keys[i]) : gamePad.IsButtonDown((Buttons)i);
             if (down == _Down[i]) continue;
             _Down[i] = down;
-            onBackHandler handler = (Buttons)i switch
+            InputEventHandler handler = (Buttons)i switch
             {
                 Buttons.A => onA, Buttons.B => onB, Buttons.Y => onY, Buttons.Start => onStart, Buttons.Back => onBack, Buttons.RightTrigger => onRightTrigger, _ => null
             };
