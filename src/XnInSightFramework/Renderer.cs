@@ -16,8 +16,7 @@ public class ForwardRenderer
     public void Render(XnInSightGame game, GameTime gameTime)
     {
         Viewport window = game.FullWindowViewport;
-        if (ColorMap == null || ColorMap.Size != window.Size)
-            ColorMap = new Texture2D(window.Width, window.Height);
+        if (ColorMap == null || ColorMap.Size != window.Size) ColorMap = new Texture2D(window.Width, window.Height);
         game.DrawScene(gameTime);
         PostEffect?.Invoke(this, EventArgs.Empty);
     }
